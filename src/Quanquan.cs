@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class Quanquan : MonoBehaviour
+{
+    void Update()
+    {
+        // Rotates 3 degrees per frame, so the spin speed depends on frame rate.
+        transform.Rotate(Vector3.forward * 3);
+    }
+
+    /// <summary>
+    /// Not referenced here; its name fits an animation event.
+    /// </summary>
+    void DestroyItself()
+    {
+        Destroy(gameObject);
+    }
+
+}
