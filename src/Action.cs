@@ -201,3 +201,28 @@ public class CharacterAction : OneAction
         FaceToDirection = MovemontDirection.MoveDown;
     }
 }
+
+public enum ActionType
+{
+    Dialogue,
+    Expression,
+    CameraMove,
+    CharacterAction
+}
+
+public enum CameraMoveType
+{
+    MoveToCharacter,
+    MoveToBlock,
+    MoveToZero
+}
+
+public enum UniversalCharacterAction
+{
+    LookArround,
+    Move,
+    FaceTo,
+    GreedyHideCD,
+    GreedyShowCD,
+    GreedyJump
+}

@@ -219,3 +219,9 @@ public class Block : MonoBehaviour
         }
     }
 }
+
+public enum BlockStat
+{
+    Enable,
+    Disable
+}

@@ -88,3 +88,9 @@ public class BlockButton : MonoBehaviour
 
 
 }
+
+public enum BlockButtonStat
+{
+    Unactived,
+    Actived
+}

@@ -353,3 +353,22 @@ public class Character : MonoBehaviour
         }
     }
 }
+
+public enum MovemontDirection
+{
+    MoveUp,
+    MoveDown,
+    ToLeft,
+    ToRight
+}
+
+public enum CharacterType
+{
+    Hero,
+    LuciSlime,
+    SlimeKnight,
+    YellowHair,
+    Greedy,
+    RedHair,
+    Witch
+}

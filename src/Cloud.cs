@@ -109,3 +109,13 @@ public class Cloud : MonoBehaviour
 
 
 }
+
+public enum CloudSide
+{
+    left,
+    right
+}
+
+public enum CloudPos
+{
+}

@@ -43,3 +43,12 @@ public class Expression : MonoBehaviour
         }
     }
 }
+
+public enum ExpressionType
+{
+    ExclamatoryMark,
+    FlashLight,
+    Chains,
+    Music,
+    Sweat
+}

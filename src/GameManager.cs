@@ -789,3 +789,10 @@ public class GameManager : MonoBehaviour
         this.LoadEasyLevel();
     }
 }
+
+public enum GameStat
+{
+    Stop,
+    Running,
+    Pause
+}

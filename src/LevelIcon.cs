@@ -135,3 +135,10 @@ public class LevelIcon : MonoBehaviour
 
 
 }
+
+public enum LevelIconType
+{
+    Start,
+    Left,
+    Right
+}
