@@ -332,10 +332,11 @@ public class GameManager : MonoBehaviour
         if (PlayerPrefs.HasKey("CurrentLevel"))
         {
             // Steps back from the saved progress, not from CurrentLevel, and never below level 1.
-            // CurrentLevel is not changed here.
+            // The level loaded becomes CurrentLevel.
             int CLdex = PlayerPrefs.GetInt("CurrentLevel");
             if (CLdex > 1)
             {
+                this.CurrentLevel = CLdex - 1;
                 StartCoroutine(LoadLevel(CLdex - 1));
 
                 //保存关卡进度
