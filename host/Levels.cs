@@ -50,6 +50,7 @@ public static partial class Host
         Level(5, new[] { ".......", ".......", "G.H...S" }, new[] { ".......", ".......", "G.HS..." },
             Say("Greedy", "Normal", "这些都是我的！", false),
             Act(UniversalCharacterAction.GreedyShowCD, "Greedy", MovemontDirection.MoveDown),
+            Say("Greedy", "Happy", "再走十步，我就跳过去！", false),
             Act(UniversalCharacterAction.GreedyHideCD, "Greedy", MovemontDirection.MoveDown),
             Act(UniversalCharacterAction.GreedyJump, "Greedy", MovemontDirection.MoveDown));
     }

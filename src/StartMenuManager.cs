@@ -83,6 +83,9 @@ public class StartMenuManager : MonoBehaviour
 
             if (Input.GetTouch(0).phase == TouchPhase.Began)
             {
+                // Each touch starts unmarked, so an earlier press on an icon cannot open a level
+                // for a later touch that only ends on one.
+                isTouchOnLevelIcon = false;
                 if (MyTool.RayCaster.CheckKickCollider() != null)
                 {
                     //点中开始的game兴奋
