@@ -21,8 +21,10 @@ namespace Together
         public static bool AdReady;
         private static bool finishNext;
 
+        // A new start of the app: an ad finished in an earlier run is no longer pending.
         public static void Initialize(string appKey)
         {
+            finishNext = false;
         }
 
         public static void PreloadAd()
