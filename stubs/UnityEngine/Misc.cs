@@ -120,7 +120,7 @@ namespace UnityEngine
             {
                 if (dataPath == null)
                 {
-                    dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+                    dataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game");
                 }
                 Directory.CreateDirectory(dataPath);
                 return dataPath;
