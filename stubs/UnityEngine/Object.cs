@@ -64,11 +64,6 @@ namespace UnityEngine
             return Engine.Clone(original, parent);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Engine.Clone(original, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Engine.Clone(original, parent);
@@ -105,10 +100,6 @@ namespace UnityEngine
         [NonSerialized] internal List<Component> components = new List<Component>();
         public string tag = "Untagged";
         internal bool active = true;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name, params Type[] components)
         {
@@ -289,11 +280,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine)
         {
             return Engine.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this);
         }
     }
 
