@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -26,85 +27,82 @@ public static partial class Host
         stars.AddComponent<Quanquan>();
         EndsItself(stars, 1);
 
-        Level(1, new[] { "..H.S..", "......." }, new[] { "..HS...", "......." },
-            Say("Slime", "Normal", "今天天气真好。", false),
-            Say("Witch", "Normal", "小史莱姆，你要去哪里？", false),
-            Say("Slime", "Surprised", "去塔顶！", true),
-            Emote("Slime", ExpressionType.ExclamatoryMark),
-            Emote("Slime", ExpressionType.FlashLight),
-            Emote("Slime", ExpressionType.Chains),
-            Emote("Slime", ExpressionType.Music),
-            Emote("Slime", ExpressionType.Sweat),
-            Camera(CameraMoveType.MoveToCharacter, "Slime", 0),
-            Camera(CameraMoveType.MoveToBlock, "", 5),
-            Camera(CameraMoveType.MoveToZero, "", 0),
-            Act(UniversalCharacterAction.LookArround, "Slime", MovemontDirection.MoveDown),
-            Act(UniversalCharacterAction.FaceTo, "Slime", MovemontDirection.ToLeft));
-        Level(2, new[] { "H......", "..S..BL" }, new[] { "HS.....", ".....BL" },
-            Say("LuciSlime", "Normal", "我又迷路了……", false),
-            Act(UniversalCharacterAction.Move, "Slime", MovemontDirection.MoveDown));
-        Level(3, new[] { "K......", "HC.S..." }, new[] { "K......", "HS....." },
-            Say("SlimeKnight", "Normal", "我来保护你！", false));
-        Level(4, new[] { "H.S.#Y.", "H.S...." }, new[] { "HS..#Y.", "HS....." },
-            Say("YellowHair", "Normal", "哼。", false));
-        Level(5, new[] { ".......", ".......", "G.H...S" }, new[] { ".......", ".......", "G.HS..." },
-            Say("Greedy", "Normal", "这些都是我的！", false),
-            Act(UniversalCharacterAction.GreedyShowCD, "Greedy", MovemontDirection.MoveDown),
-            Say("Greedy", "Happy", "再走十步，我就跳过去！", false),
-            Act(UniversalCharacterAction.GreedyHideCD, "Greedy", MovemontDirection.MoveDown),
-            Act(UniversalCharacterAction.GreedyJump, "Greedy", MovemontDirection.MoveDown));
+        Action intro = Level(1, new[] { "..H.S..", "......." }, new[] { "..HS...", "......." });
+        Say(intro, "Slime", "Normal", "今天天气真好。", false);
+        Say(intro, "Witch", "Normal", "小史莱姆，你要去哪里？", false);
+        Say(intro, "Slime", "Surprised", "去塔顶！", true);
+        foreach (ExpressionType type in new[] { ExpressionType.ExclamatoryMark, ExpressionType.FlashLight, ExpressionType.Chains, ExpressionType.Music, ExpressionType.Sweat })
+        {
+            Emote(intro, "Slime", type);
+        }
+        Camera(intro, CameraMoveType.MoveToCharacter, "Slime", 0);
+        Camera(intro, CameraMoveType.MoveToBlock, "", 5);
+        Camera(intro, CameraMoveType.MoveToZero, "", 0);
+        Act(intro, UniversalCharacterAction.LookArround, "Slime", MovemontDirection.MoveDown);
+        Act(intro, UniversalCharacterAction.FaceTo, "Slime", MovemontDirection.ToLeft);
+        intro = Level(2, new[] { "H......", "..S..BL" }, new[] { "HS.....", ".....BL" });
+        Say(intro, "LuciSlime", "Normal", "我又迷路了……", false);
+        Act(intro, UniversalCharacterAction.Move, "Slime", MovemontDirection.MoveDown);
+        intro = Level(3, new[] { "K......", "HC.S..." }, new[] { "K......", "HS....." });
+        Say(intro, "SlimeKnight", "Normal", "我来保护你！", false);
+        intro = Level(4, new[] { "H.S.#Y.", "H.S...." }, new[] { "HS..#Y.", "HS....." });
+        Say(intro, "YellowHair", "Normal", "哼。", false);
+        intro = Level(5, new[] { ".......", ".......", "G.H...S" }, new[] { ".......", ".......", "G.HS..." });
+        Say(intro, "Greedy", "Normal", "这些都是我的！", false);
+        Act(intro, UniversalCharacterAction.GreedyShowCD, "Greedy", MovemontDirection.MoveDown);
+        Say(intro, "Greedy", "Happy", "再走十步，我就跳过去！", false);
+        Act(intro, UniversalCharacterAction.GreedyHideCD, "Greedy", MovemontDirection.MoveDown);
+        Act(intro, UniversalCharacterAction.GreedyJump, "Greedy", MovemontDirection.MoveDown);
     }
 
-    private static void Level(int n, string[] rows, string[] easyRows, params OneAction[] intro)
+    // The level's root with its intro scene, which the editor's Add items then fill.
+    private static Action Level(int n, string[] rows, string[] easyRows)
     {
         GameObject root = Make("Level" + n, assets);
         root.tag = "TotlaLevel";
         root.AddComponent<LevelDirector>();
-        Action action = root.AddComponent<Action>();
-        for (int i = 0; i < intro.Length; i++)
-        {
-            intro[i].Order = i + 1;
-            switch (intro[i])
-            {
-                case DialogueAction d:
-                    action.DialogueActionList.Add(d);
-                    break;
-                case ExpressionAction e:
-                    action.ExpressionActionList.Add(e);
-                    break;
-                case CameraMoveAction c:
-                    action.CameraMoveActionList.Add(c);
-                    break;
-                case CharacterAction a:
-                    action.CharacterActionList.Add(a);
-                    break;
-            }
-        }
-        action.ActionNum = intro.Length;
         OnlyLevel("OnlyLevel" + n, root, rows);
         Resources.Register("Levels/Level" + n, root);
         Resources.Register("Levels/OnlyLevels/OnlyLevel" + n, OnlyLevel("OnlyLevel" + n, assets, rows));
         Resources.Register("Levels/EasyLevels/EasyLevel" + n, OnlyLevel("EasyLevel" + n, assets, easyRows));
+        return root.AddComponent<Action>();
     }
 
-    private static DialogueAction Say(string speaker, string portrait, string content, bool amazing)
+    private static void Say(Action intro, string speaker, string portrait, string content, bool amazing)
     {
-        return new DialogueAction(0) { Speaker = speaker, CharacterPortrait = portrait, Content = content, IsAmazingBox = amazing };
+        intro.AddDialogue();
+        DialogueAction line = intro.DialogueActionList[intro.DialogueActionList.Count - 1];
+        line.Speaker = speaker;
+        line.CharacterPortrait = portrait;
+        line.Content = content;
+        line.IsAmazingBox = amazing;
     }
 
-    private static ExpressionAction Emote(string who, ExpressionType type)
+    private static void Emote(Action intro, string who, ExpressionType type)
     {
-        return new ExpressionAction(0) { ExpressionCharacterName = who, expressionName = type };
+        intro.AddExpression();
+        ExpressionAction emote = intro.ExpressionActionList[intro.ExpressionActionList.Count - 1];
+        emote.ExpressionCharacterName = who;
+        emote.expressionName = type;
     }
 
-    private static CameraMoveAction Camera(CameraMoveType type, string who, int block)
+    private static void Camera(Action intro, CameraMoveType type, string who, int block)
     {
-        return new CameraMoveAction(0) { cameraMoveType = type, CharacterName = who, BlockNum = block };
+        intro.AddCameraMovement();
+        CameraMoveAction move = intro.CameraMoveActionList[intro.CameraMoveActionList.Count - 1];
+        move.cameraMoveType = type;
+        move.CharacterName = who;
+        move.BlockNum = block;
     }
 
-    private static CharacterAction Act(UniversalCharacterAction what, string who, MovemontDirection direction)
+    private static void Act(Action intro, UniversalCharacterAction what, string who, MovemontDirection direction)
     {
-        return new CharacterAction(0) { universalCharacterAction = what, Actor = who, MoveDirection = direction, FaceToDirection = direction };
+        intro.AddCharacterAction();
+        CharacterAction act = intro.CharacterActionList[intro.CharacterActionList.Count - 1];
+        act.universalCharacterAction = what;
+        act.Actor = who;
+        act.MoveDirection = direction;
+        act.FaceToDirection = direction;
     }
 
     // The play part: rows of blocks, with the characters, stairs and the rest on their blocks.
@@ -166,14 +164,10 @@ public static partial class Host
         GameObject g = Make(name, block, 0, 0.3f);
         g.tag = "Actor";
         Picture(g, name + "Down");
-        T c = Add<T>(g, "CharacterName", name, "characterType", type, "PositionNum", num, "ZeroPosition", new Vector3(0, 0.3f, 0),
+        object[] common = { "CharacterName", name, "characterType", type, "PositionNum", num, "ZeroPosition", new Vector3(0, 0.3f, 0),
             "a", 1f, "ShakeTime", 0.2f, "ShakeAmount", 0.05f, "ToDownImage", Sprite(name + "Down"), "ToUpImage", Sprite(name + "Up"),
-            "ToLeftImage", Sprite(name + "Left"), "ToRightImage", Sprite(name + "Right"));
-        for (int i = 0; i < fields.Length; i += 2)
-        {
-            Set(c, (string)fields[i], fields[i + 1]);
-        }
-        return c;
+            "ToLeftImage", Sprite(name + "Left"), "ToRightImage", Sprite(name + "Right") };
+        return Add<T>(g, common.Concat(fields).ToArray());
     }
 
     private static void Facing(Character c)

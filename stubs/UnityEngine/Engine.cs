@@ -50,7 +50,7 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             foreach (MonoBehaviour m in Behaviours().Where(m => !m.started).ToList())
             {
-                if (Live(m) && !m.started)
+                if (Live(m))
                 {
                     m.started = true;
                     Send(m, "Start");
@@ -211,16 +211,21 @@ namespace UnityEngine
                     {
                         break;
                     }
-                    if (!c.awoken)
-                    {
-                        c.awoken = true;
-                        Send(c, "Awake");
-                    }
-                    if (c is Behaviour b && b.enabled && g.activeInHierarchy)
-                    {
-                        Send(c, "OnEnable");
-                    }
+                    Wake(c);
                 }
+            }
+        }
+
+        private static void Wake(Component c)
+        {
+            if (!c.awoken)
+            {
+                c.awoken = true;
+                Send(c, "Awake");
+            }
+            if (c is Behaviour b && b.enabled && c.gameObject.activeInHierarchy)
+            {
+                Send(c, "OnEnable");
             }
         }
 
@@ -246,12 +251,7 @@ namespace UnityEngine
         {
             if (!Building && c.gameObject.activeInHierarchy)
             {
-                c.awoken = true;
-                Send(c, "Awake");
-                if (c is Behaviour b && b.enabled)
-                {
-                    Send(c, "OnEnable");
-                }
+                Wake(c);
             }
         }
         #endregion
@@ -271,12 +271,6 @@ namespace UnityEngine
             {
                 return;
             }
-            if (o is Component component)
-            {
-                component.gameObject.components.Remove(component);
-                component.destroyed = true;
-                return;
-            }
             GameObject g = (GameObject)o;
             if (g.activeInHierarchy)
             {
@@ -289,10 +283,6 @@ namespace UnityEngine
                     if (c.awoken)
                     {
                         Send(c, "OnDestroy");
-                    }
-                    if (c is MonoBehaviour m)
-                    {
-                        StopCoroutines(m);
                     }
                     c.destroyed = true;
                 }
@@ -354,10 +344,6 @@ namespace UnityEngine
                     return;
                 }
                 object current = c.routine.Current;
-                if (current is IEnumerator nested)
-                {
-                    current = StartCoroutine(c.owner, nested);
-                }
                 c.Current = current;
                 c.frame = Time.frameCount;
                 if (current is WaitForSeconds w)

@@ -81,7 +81,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            Engine.Kept.Add(target is Component c ? c.gameObject : (GameObject)target);
+            Engine.Kept.Add((GameObject)target);
         }
 
         public static T FindObjectOfType<T>() where T : Object
