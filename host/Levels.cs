@@ -53,6 +53,11 @@ public static partial class Host
         Say(intro, "Greedy", "Happy", "再走十步，我就跳过去！", false);
         Act(intro, UniversalCharacterAction.GreedyHideCD, "Greedy", MovemontDirection.MoveDown);
         Act(intro, UniversalCharacterAction.GreedyJump, "Greedy", MovemontDirection.MoveDown);
+        // The rest of the tower: one small layout, with no intro lines.
+        for (int n = 6; n <= TotalLevel; n++)
+        {
+            Level(n, new[] { "H.S....", "......." }, new[] { "HS.....", "......." });
+        }
     }
 
     // The level's root with its intro scene, which the editor's Add items then fill.

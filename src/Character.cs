@@ -368,7 +368,5 @@ public enum CharacterType
     LuciSlime,
     SlimeKnight,
     YellowHair,
-    Greedy,
-    RedHair,
-    Witch
+    Greedy
 }

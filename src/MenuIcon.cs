@@ -30,9 +30,9 @@ public class MenuIcon : MonoBehaviour
     private void ChangePeriodAndVector() {
         // The integer overload gives 5 to 9 whole seconds.
         MovePeriod = UnityEngine.Random.Range(5, 10);
-        // The integer overload gives only -1 or 0. At 0, normalized is zero, so the cloud stays
+        // The integer overload gives -1, 0 or 1. At 0, normalized is zero, so the cloud stays
         // still for that period.
-        MoveVector = new Vector3(0, UnityEngine.Random.Range(-1, 1), 0);
+        MoveVector = new Vector3(0, UnityEngine.Random.Range(-1, 2), 0);
     }
 
     // 判断是否距离太远

@@ -182,12 +182,12 @@ public class StartMenuManager : MonoBehaviour
             //检查是否超过终止距离
             if (!CheckLevelIconPos())
             {
-                // Resetting t while out of range restarts the damping on every frame.
-                t = 0;
                 isBeyondLimit = true;
             }
             else
             {
+                // The damping starts again only once the tower is back within its ends.
+                t = 0;
                 isBeyondLimit = false;
             }
             //移回触底

@@ -52,10 +52,12 @@ public class AdsAndSettingsTests
             play.Run("press Hint", "wait 1");
             Assert.True(Shown("AdIsWatchTexts"));
             Assert.False(Shown("AdNotWatchTexts"));
-
-            // From level 16 on, the new-level hint.
-            GameManager.Instance.CurrentLevel = 16;
-            play.Run("press CloseHint", "wait 1", "press Hint", "wait 1");
+        }
+        // From level 16 on, the new-level hint.
+        using (Play play = new Play(16))
+        {
+            play.OpenLevel(16);
+            play.Run("press Hint", "wait 1");
             Assert.True(Shown("NewLevelHint"));
             Assert.False(Shown("OldLevel"));
         }

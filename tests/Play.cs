@@ -44,12 +44,17 @@ public sealed class Play : IDisposable
         Host.Start();
     }
 
-    // Through the menu: the start button, then the level's icon; the intro is skipped.
+    // Through the menu: the start button, the tower dragged until the level's icon is on the
+    // screen, then the icon; the intro is skipped.
     public string OpenLevel(int level, bool skip = true)
     {
         Run("wait 5", "tap 0 -1", "wait 9");
-        Vector3 at = LevelIcon.LevelIconList.First(i => i.Level == level).Center.transform.position;
-        string shown = Run(FormattableString.Invariant($"tap {at.x} {at.y}"), "wait 4");
+        Transform icon = LevelIcon.LevelIconList.First(i => i.Level == level).Center.transform;
+        if (icon.position.y < -4)
+        {
+            Run(FormattableString.Invariant($"drag {-icon.position.y}"));
+        }
+        string shown = Run(FormattableString.Invariant($"tap {icon.position.x} {icon.position.y}"), "wait 4");
         return shown + (skip ? Run("press Skip", "wait 6") : "");
     }
 

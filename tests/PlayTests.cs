@@ -89,30 +89,27 @@ public class PlayTests
     [Fact]
     public void WinShowsThePanelSavesProgressAndNextLoadsTheLastLevel()
     {
-        using (Play play = new Play(4))
+        using (Play play = new Play(15))
         {
-            play.OpenLevel(4);
+            play.OpenLevel(15);
             play.Run("swipe right", "wait 0.5", "swipe right", "wait 4");
             Assert.NotNull(Play.Find("WinPanel"));
             Assert.Null(Play.Find("LastLevelSign"));
 
             play.Run("press Next", "wait 5", "press Skip", "wait 6");
-            Assert.Equal(5, PlayerPrefs.GetInt("CurrentLevel"));
-            Assert.NotNull(Play.Find("Level5(Clone)"));
-            Assert.Equal("Level5", Play.Find("LevelTitle").GetComponent<Text>().text);
+            Assert.Equal(16, PlayerPrefs.GetInt("CurrentLevel"));
+            Assert.NotNull(Play.Find("Level16(Clone)"));
+            Assert.Equal("Level16", Play.Find("LevelTitle").GetComponent<Text>().text);
+            Assert.Equal("第16关", Play.Find("LevelName").GetComponent<Text>().text);
 
             // The last level's win shows its sign, and Next does nothing.
-            for (int i = 0; i < 4; i++)
-            {
-                play.Run("swipe right", "wait 1");
-            }
-            play.Run("wait 4");
+            play.Run("swipe right", "wait 0.5", "swipe right", "wait 4");
             Assert.NotNull(Play.Find("LastLevelSign"));
             Assert.Contains("No active button Next", play.Run("press Next"));
 
             play.Restart();
             play.Run("wait 5", "tap 0 -1", "wait 9");
-            Assert.Equal(5, LevelIcon.LevelIconList.Count);
+            Assert.Equal(16, LevelIcon.LevelIconList.Count);
         }
     }
 

@@ -136,9 +136,8 @@ public class StartTests
             float[] ys = towers.Select(t => t.position.y).OrderBy(y => y).ToArray();
             Assert.Equal(30, ys[1] - ys[0], 2);
             Assert.Equal(30, ys[2] - ys[1], 2);
-            // Clouds and the island drift about their place, up to a unit off; the icon drifts too.
-            Assert.All(far.Where((f, i) => i != 2), f => Assert.InRange(f, 0.2f, 1.01f));
-            Assert.True(far[2] > 0.2f);
+            // Clouds, the icon and the island drift about their place, up to a unit off.
+            Assert.All(far, f => Assert.InRange(f, 0.2f, 1.01f));
             Assert.Equal(3, At("MenuIcon").x);
             Assert.Equal(-3, At("Island").x);
         }
@@ -169,7 +168,7 @@ public class StartTests
             Assert.NotNull(Play.Find("Ground(Clone)"));
             Assert.Equal(new[] { 1, 2, 3 }, LevelIcon.LevelIconList.Select(i => i.Level));
             Assert.Equal(new[] { "1", "2", "3" }, LevelIcon.LevelIconList.Select(i => i.GetComponentInChildren<TextMesh>().text));
-            Assert.Equal(new[] { new Vector3(0, -3, 0), new Vector3(1.5f, -1, 0), new Vector3(3, 1, 0) }, LevelIcon.LevelIconList.Select(i => i.Center.transform.position));
+            Assert.Equal(new[] { new Vector3(0, -3, 0), new Vector3(-2.25f, -1, 0), new Vector3(-0.75f, 1, 0) }, LevelIcon.LevelIconList.Select(i => i.Center.transform.position));
             Assert.All(LevelIcon.LevelIconList, i => Assert.Equal(1.2f, i.Center.transform.localScale.x, 3));
             Transform cursor = Play.Find("MenuCursor(Clone)").transform;
             Assert.Same(LevelIcon.LevelIconList[2].IconPos1.transform, cursor.parent);
@@ -192,9 +191,10 @@ public class StartTests
             // Within the ends the tower follows the finger.
             play.Run("drag 2");
             Assert.Equal(-4, Icon(1).y, 1);
-            // Past the lower end it hardly moves, then springs back to rest.
-            play.Run("drag 3");
-            Assert.InRange(Icon(1).y, -2.9f, -2f);
+            // Past the lower end it hardly moves, the less the longer it is there, then springs
+            // back to rest.
+            play.Run("drag 10");
+            Assert.InRange(Icon(1).y, -2.5f, -2.3f);
             play.Run("wait 1");
             Assert.InRange(Icon(1).y, -3.4f, -3f);
             // Past the upper end too.
@@ -267,6 +267,19 @@ public class StartTests
             {
                 Assert.Contains(sound, shown);
             }
+        }
+    }
+
+    [Fact]
+    public void LevelNineScrolledIntoViewShowsItsOwnTip()
+    {
+        using (Play play = new Play(16))
+        {
+            play.OpenLevel(9);
+            Assert.Equal("Level9", Text("LevelTitle"));
+            Assert.NotNull(Play.Find("Level9tips(Clone)"));
+            Assert.Null(Play.Find("Level1tips(Clone)"));
+            Assert.Equal("走错了？按撤回退回一步", Text("Tip"));
         }
     }
 
