@@ -67,9 +67,11 @@ public class Action : MonoBehaviour
     public void RemoveTheLastAction()
     {
         // Only the action with the highest Order is removed; if ActionsDic has no key equal to
-        // ActionNum (lists edited by hand), the lookup throws.
+        // ActionNum (lists edited by hand), the lookup throws. The dictionary is rebuilt first,
+        // since OnEnable does not run in the editor after a reload.
         if (ActionNum > 0)
         {
+            SetActionDic();
             switch (ActionsDic[ActionNum].actionType)
             {
                 case ActionType.CameraMove:

@@ -48,6 +48,11 @@ public class BlockButton : MonoBehaviour
     // 更改这个按钮和目标区块的状态
     public void ChangeStat()
     {
+        // A target that started disabled, or enabled after this button, is not yet known.
+        if (targetBlock == null)
+        {
+            targetBlock = System.Array.Find(FindObjectsOfType<Block>(), b => b.BlockNum == TargetBlockNum);
+        }
         // Pressing only fires on the Unactived to Actived edge, so a character standing still does
         // not spawn another wall each move.
         if (thisBlock.ContiansCharacter.Count > 0 && blockButtonStat.Equals(BlockButtonStat.Unactived))

@@ -18,6 +18,8 @@ public class Character : MonoBehaviour
     // 移动过程
     protected Block NowPosition;
     [HideInInspector] public bool CharacterIsMoving;
+    // True from the start of a Move to its end, its wait for a block and its shake included.
+    protected bool MoveIsRunning;
 
     public Sprite ToDownImage;
     public Sprite ToUpImage;
@@ -65,15 +67,14 @@ public class Character : MonoBehaviour
     private void OnEnable()
     {
         CharacterList.Add(this);
+        // Subscribed on every enable and removed in OnDisable, so a re-enabled character still
+        // records and undoes its steps.
+        GameManager.Instance.OnStepRecallEvent += Recall;
+        GameManager.Instance.CharacterMoveStart += RecordCharacterStat;
     }
     private void Start()
     {
         SetCharacter();
-
-        // Subscribed in Start. OnDisable removes only Recall, so RecordCharacterStat stays
-        // subscribed after the character is disabled.
-        GameManager.Instance.OnStepRecallEvent += Recall;
-        GameManager.Instance.CharacterMoveStart += RecordCharacterStat;
     }
 
     // 在角色初始化方框时让角色贴合方框
@@ -116,12 +117,19 @@ public class Character : MonoBehaviour
     // 对外接口
     public void DoMove(MovemontDirection direction)
     {
-        // Ignores input while a move is running. Move itself sets the flag only once it is
-        // travelling, so two calls in the same frame could both start.
-        if (!CharacterIsMoving)
+        // Ignores input while a move is running. Move sets CharacterIsMoving only once it is
+        // travelling, so MoveIsRunning also covers its wait and its shake.
+        if (!CharacterIsMoving && !MoveIsRunning)
         {
-            StartCoroutine(Move(direction));
+            StartCoroutine(RunMove(direction));
         }
+    }
+
+    private IEnumerator RunMove(MovemontDirection direction)
+    {
+        MoveIsRunning = true;
+        yield return StartCoroutine(Move(direction));
+        MoveIsRunning = false;
     }
 
     // 动画计算，返回动画的导数
@@ -192,8 +200,9 @@ public class Character : MonoBehaviour
             float x = 0;
 
             // 判断是否到达目标位置
+            // Also loops until the handover below, which a long frame could otherwise skip.
             while (Vector3.Distance(TargetPosition, transform.position) >=
-                   2 * Time.deltaTime * moveSpeed)
+                   2 * Time.deltaTime * moveSpeed || NowPosition != Next)
             {
                 CharacterIsMoving = true;
 
@@ -214,8 +223,9 @@ public class Character : MonoBehaviour
                 }
 
                 // 向量值大于边长值
+                // The far step needs at least one step's length left, so short frames cannot overshoot.
                 if (Vector3.Distance(TargetPosition, transform.position)
-                    > 100 * Time.deltaTime * moveSpeed)
+                    > Mathf.Max(100 * Time.deltaTime, 1) * moveSpeed)
                 {
                     // 均速运动
                     transform.position += moveSpeed * TargetVector.normalized;
@@ -237,7 +247,7 @@ public class Character : MonoBehaviour
 
                 // 然后慢速运动接近目标位置
                 else if (Vector3.Distance(TargetPosition, transform.position)
-                    < 100 * Time.deltaTime * moveSpeed)
+                    < Mathf.Max(100 * Time.deltaTime, 1) * moveSpeed)
                 {
                     // Once close enough it steps straight in. Because the checks use strict
                     // greater and less than, a distance exactly equal to the limit moves nothing
@@ -323,6 +333,7 @@ public class Character : MonoBehaviour
     {
         CharacterList.Remove(this);
         GameManager.Instance.OnStepRecallEvent -= Recall;
+        GameManager.Instance.CharacterMoveStart -= RecordCharacterStat;
     }
 
     // 记录角色状态

@@ -75,7 +75,7 @@ public class ExpressionAndAction : MonoBehaviour
         {
             case ExpressionType.FlashLight: //灯泡只需要出现和淡出即可
                 // Fade-in at 10 per second takes about 0.1 s; fade-out at 5 per second takes about
-                // 0.2 s. The instance is never destroyed, it only ends invisible.
+                // 0.2 s.
                 while (color.a < 1)
                 {
                     color.a += Time.deltaTime * 10;
@@ -180,6 +180,8 @@ public class ExpressionAndAction : MonoBehaviour
                 }
                 break;
         }
+        // Each call makes its own instance, so it goes once it has faded out.
+        Destroy(tem.gameObject);
     }
 
     /// <summary>

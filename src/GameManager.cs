@@ -331,16 +331,19 @@ public class GameManager : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("CurrentLevel"))
         {
-            // Steps back from the saved progress, not from CurrentLevel, and never below level 1.
-            // The level loaded becomes CurrentLevel.
-            int CLdex = PlayerPrefs.GetInt("CurrentLevel");
+            // Steps back from the level being played, never below level 1. The level loaded
+            // becomes CurrentLevel, and the saved progress, as in NextLevel, is never lowered.
+            int CLdex = this.CurrentLevel;
             if (CLdex > 1)
             {
                 this.CurrentLevel = CLdex - 1;
                 StartCoroutine(LoadLevel(CLdex - 1));
 
                 //保存关卡进度
-                PlayerPrefs.SetInt("CurrentLevel", CLdex - 1);
+                if (PlayerPrefs.GetInt("CurrentLevel") < CLdex - 1)
+                {
+                    PlayerPrefs.SetInt("CurrentLevel", CLdex - 1);
+                }
             }
         }
         else

@@ -40,6 +40,9 @@ public class Greedy : Character
         // Countdown of successful steps before the skill fires. CDrecover resets it to the same
         // 10.
         CD = 10;
+        // Subscribed on every enable; Character's OnDisable removes both.
+        GameManager.Instance.OnStepRecallEvent += Recall;
+        GameManager.Instance.CharacterMoveStart += RecordCharacterStat;
     }
 
     private void Start()
@@ -48,8 +51,6 @@ public class Greedy : Character
         // other three from it.
         NowPosition = Block.BlockDictionary[PositionNum];
         SetCharacter();
-        GameManager.Instance.OnStepRecallEvent += Recall;
-        GameManager.Instance.CharacterMoveStart += RecordCharacterStat;
         UpdateCDText();
         // UpdateCDText has just switched the text to the visible layer, so it has to be hidden
         // again after it.
@@ -258,9 +259,10 @@ public class Greedy : Character
             float originDistance = Vector3.Distance(TargetPosition, NowPosition.transform.position);
             float x = 0;
             bool isSkillCount = false;
-            // Stops when the travelled distance is within two frames of the full step. Frame-rate
-            // based slack keeps the last increment from overshooting and looping forever.
-            while (!(Vector3.Distance(originPos, transform.position) > originDistance - (2 * Time.deltaTime * moveSpeed)))
+            // Stops when the travelled distance is within two frames of the full step and the
+            // snap below has run, which a long frame could otherwise skip. Frame-rate based slack
+            // keeps the last increment from overshooting and looping forever.
+            while (!(Vector3.Distance(originPos, transform.position) > originDistance - (2 * Time.deltaTime * moveSpeed)) || NowPosition != Next)
             {
                 CharacterIsMoving = true;
                 time2 += Time.deltaTime;

@@ -125,7 +125,8 @@ public class LuciSlime : Character
             Vector3 TargetVector = TargetPosition - this.transform.position;
             float originDistance = Vector3.Distance(TargetPosition, this.transform.position);
             float x = 0;
-            while (!(Vector3.Distance(TargetPosition, this.transform.position) < 2 * Time.deltaTime * moveSpeed))
+            // Also loops until the handover below, which a long frame could otherwise skip.
+            while (!(Vector3.Distance(TargetPosition, this.transform.position) < 2 * Time.deltaTime * moveSpeed) || NowPosition != Next)
             {
                 time2 += Time.deltaTime;
                 if (time2 >= timer2)//这里可以想象一下，如果一条点的线斜着穿过，四个角都会遇到
@@ -141,8 +142,9 @@ public class LuciSlime : Character
                     Next.CharacterSetLayer(this);
                 }
                 // Uses curved steps while far away, then MoveTowards for the last 100 frames'
-                // worth of distance, so the final approach lands exactly on the target.
-                if (Vector3.Distance(TargetPosition, this.transform.position) > 100 * Time.deltaTime * moveSpeed)
+                // worth of distance, and at least one step's, so the final approach lands exactly
+                // on the target.
+                if (Vector3.Distance(TargetPosition, this.transform.position) > Mathf.Max(100 * Time.deltaTime, 1) * moveSpeed)
                 {
                     this.transform.position += moveSpeed * TargetVector.normalized;
                     if (antiDirection.Equals(MovemontDirection.MoveDown) || antiDirection.Equals(MovemontDirection.MoveUp))
@@ -156,7 +158,7 @@ public class LuciSlime : Character
                         this.transform.position += (Vector3)(Vector2.up) * derivatives * moveSpeed;
                     }
                 }
-                else if (Vector3.Distance(TargetPosition, this.transform.position) < 100 * Time.deltaTime * moveSpeed)
+                else if (Vector3.Distance(TargetPosition, this.transform.position) < Mathf.Max(100 * Time.deltaTime, 1) * moveSpeed)
                 {
                     this.transform.position = Vector3.MoveTowards(this.transform.position, TargetPosition, moveSpeed);
                     // Arrival is checked after MoveTowards, and the block handover happens in this

@@ -95,7 +95,8 @@ public class MpBar : MonoBehaviour {
         // The move that would take mp from 1 to 0 counts as a loss, so the bar never shows zero.
         if(CurrentMp > 1)
         {
-            if (CurrentMp < MaxMp)
+            // Checked before the step is taken off, so the first step of a level shows it too.
+            if (CurrentMp <= MaxMp)
             {
                 UIManager.Instance.ShowRecallButton();
             }

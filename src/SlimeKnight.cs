@@ -82,8 +82,9 @@ public class SlimeKnight : Character
             float originDistance = Vector3.Distance(TargetPosition, transform.position);
 
             float x = 0f;
-            // The loop stops once the remaining distance is under two frames' worth of travel.
-            while (!(Vector3.Distance(TargetPosition, transform.position) < 2f * Time.deltaTime * moveSpeed))
+            // The loop stops once the remaining distance is under two frames' worth of travel and
+            // the handover below has run, which a long frame could otherwise skip.
+            while (!(Vector3.Distance(TargetPosition, transform.position) < 2f * Time.deltaTime * moveSpeed) || NowPosition != Next)
             {
                 CharacterIsMoving = true;
                 time2 += Time.deltaTime;
@@ -103,9 +104,9 @@ public class SlimeKnight : Character
                     Next.CharacterSetLayer(this);
                 }
 
-                // While more than 100 frames of travel remain, the step is a fixed moveSpeed per
-                // frame plus a sideways offset from the slope.
-                if (Vector3.Distance(TargetPosition, transform.position) > 100f * Time.deltaTime * moveSpeed)
+                // While more than 100 frames of travel, and at least one step, remain, the step is a
+                // fixed moveSpeed per frame plus a sideways offset from the slope.
+                if (Vector3.Distance(TargetPosition, transform.position) > Mathf.Max(100f * Time.deltaTime, 1f) * moveSpeed)
                 {
                     transform.position += moveSpeed * TargetVector.normalized;
                     // On vertical moves the arc is drawn sideways along x; on horizontal moves it
@@ -121,7 +122,7 @@ public class SlimeKnight : Character
                         transform.position += (Vector3)(Vector2.up * derivatives * moveSpeed);
                     }
                 }
-                else if (Vector3.Distance(TargetPosition, transform.position) < 100f * Time.deltaTime * moveSpeed)
+                else if (Vector3.Distance(TargetPosition, transform.position) < Mathf.Max(100f * Time.deltaTime, 1f) * moveSpeed)
                 {
                     // A distance of exactly 100 frames of travel matches neither branch, so
                     // nothing moves that frame.
@@ -172,8 +173,8 @@ public class SlimeKnight : Character
         }
 
         //第二次移动用于触发下一次移动时碰到角色后的移动效果
-
-        StartCoroutine(MoveTheSecondTime(direction));
+        // Awaited, so that DoMove takes no new input until both attempts have ended.
+        yield return StartCoroutine(MoveTheSecondTime(direction));
 
 
     }
@@ -235,7 +236,7 @@ public class SlimeKnight : Character
             float x = 0f;
             // The flag makes the jump sound play once per hop instead of once per frame.
             bool IsSoundPlay = false;
-            while (!(Vector3.Distance(TargetPosition, transform.position) < 2f * Time.deltaTime * moveSpeed))
+            while (!(Vector3.Distance(TargetPosition, transform.position) < 2f * Time.deltaTime * moveSpeed) || NowPosition != Next)
             {
                 if (!IsSoundPlay)
                 {
@@ -253,7 +254,7 @@ public class SlimeKnight : Character
                     Next.CharacterSetLayer(this);
                 }
 
-                if (Vector3.Distance(TargetPosition, transform.position) > 100f * Time.deltaTime * moveSpeed)
+                if (Vector3.Distance(TargetPosition, transform.position) > Mathf.Max(100f * Time.deltaTime, 1f) * moveSpeed)
                 {
                     transform.position += moveSpeed * TargetVector.normalized;
                     if (direction.Equals(MovemontDirection.MoveDown) || direction.Equals(MovemontDirection.MoveUp))
@@ -267,7 +268,7 @@ public class SlimeKnight : Character
                         transform.position += (Vector3)(Vector2.up * derivatives * moveSpeed);
                     }
                 }
-                else if (Vector3.Distance(TargetPosition, transform.position) < 100f * Time.deltaTime * moveSpeed)
+                else if (Vector3.Distance(TargetPosition, transform.position) < Mathf.Max(100f * Time.deltaTime, 1f) * moveSpeed)
                 {
                     transform.position = Vector3.MoveTowards(transform.position, TargetPosition, moveSpeed);
                     if (Vector3.Distance(TargetPosition, transform.position) < 5f * Time.deltaTime * moveSpeed)

@@ -44,7 +44,7 @@ public class SoundMannager : MonoBehaviour
     public void PlayAudioAtPositionByName(string name,Transform transform)
     {
         AudioClip clip = Resources.Load<AudioClip>("Sounds/"+name);
-        AudioSource.PlayClipAtPoint(clip, Camera.main.transform.position,0.3f);
+        AudioSource.PlayClipAtPoint(clip, transform.position,0.3f);
     }
 
     /// <summary>
@@ -80,11 +80,14 @@ public class SoundMannager : MonoBehaviour
     {
         AudioClip clip = Resources.Load<AudioClip>("Sounds/" + name);
         bg_music.clip = clip;
+        // A fade still running would work against the new one, so it is stopped first.
+        StopAllCoroutines();
         StartCoroutine(MusicFadeIn());
     }
 
     public void StopMusic()
     {
+        StopAllCoroutines();
         StartCoroutine(MusicFadeOut());
     }
 
@@ -145,6 +148,7 @@ public class SoundMannager : MonoBehaviour
 
     public void PlayMusicByName(string name)
     {
+        StopAllCoroutines();
         StartCoroutine(ChangeMusic(name));
 
     }

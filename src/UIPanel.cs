@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// Pop-up wrapper. It scales in on every enable, and a press resumes play and then closes it.
 /// </summary>
-public class UIPanel : MonoBehaviour
+public class UIPanel : MonoBehaviour, IPointerDownHandler
 {
     [SerializeField] private GameObject Panel;
 

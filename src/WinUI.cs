@@ -98,7 +98,7 @@ public class WinUI : MonoBehaviour
         StartCoroutine(rl.Close());
         if (GameManager.Instance.CurrentLevel == GameManager.Instance.TotalLevel)
         {
-            StartCoroutine(lastLevel.GetComponent<UIAnimation>().FadeOut(1f));
+            yield return StartCoroutine(lastLevel.GetComponent<UIAnimation>().FadeOut(1f));
         }
         else
         {

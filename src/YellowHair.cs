@@ -78,7 +78,8 @@ public class YellowHair : Character
             float originDistance = Vector3.Distance(TargetPosition, transform.position);
 
             float x = 0f;
-            while (!(Vector3.Distance(TargetPosition, transform.position) < 2f * Time.deltaTime * moveSpeed))
+            // Also loops until the handover below, which a long frame could otherwise skip.
+            while (!(Vector3.Distance(TargetPosition, transform.position) < 2f * Time.deltaTime * moveSpeed) || NowPosition != Next)
             {
                 CharacterIsMoving = true;
                 time2 += Time.deltaTime;
@@ -95,8 +96,8 @@ public class YellowHair : Character
                 }
 
                 // A fixed moveSpeed step plus a sideways offset from the slope is used while far
-                // from the target; near it, the step snaps towards it.
-                if (Vector3.Distance(TargetPosition, transform.position) > 100f * Time.deltaTime * moveSpeed)
+                // from the target, at least one step away; near it, the step snaps towards it.
+                if (Vector3.Distance(TargetPosition, transform.position) > Mathf.Max(100f * Time.deltaTime, 1f) * moveSpeed)
                 {
                     transform.position += moveSpeed * TargetVector.normalized;
                     if (direction.Equals(MovemontDirection.MoveDown) || direction.Equals(MovemontDirection.MoveUp))
@@ -110,7 +111,7 @@ public class YellowHair : Character
                         transform.position += (Vector3)(Vector2.up * derivatives * moveSpeed);
                     }
                 }
-                else if (Vector3.Distance(TargetPosition, transform.position) < 100f * Time.deltaTime * moveSpeed)
+                else if (Vector3.Distance(TargetPosition, transform.position) < Mathf.Max(100f * Time.deltaTime, 1f) * moveSpeed)
                 {
                     transform.position = Vector3.MoveTowards(transform.position, TargetPosition, moveSpeed);
                     if (Vector3.Distance(TargetPosition, transform.position) < 5f * Time.deltaTime * moveSpeed)

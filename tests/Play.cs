@@ -66,6 +66,7 @@ public sealed class Play : IDisposable
     public void Dispose()
     {
         Console.SetOut(console);
+        Time.deltaTime = 1f / 60;
         Engine.Reset();
         Directory.Delete(Folder, true);
     }

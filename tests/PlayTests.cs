@@ -26,9 +26,10 @@ public class PlayTests
             // The edge and the disabled block 5: everyone shakes in place, no MP is spent.
             Transform yellow = Play.Find("YellowHair").transform;
             Vector3 rest = yellow.position;
+            // A swipe while they shake is ignored.
             play.Run("swipe left");
             Assert.NotEqual(rest, yellow.position);
-            play.Run("wait 0.5");
+            play.Run("swipe right", "wait 0.5");
             Assert.Equal(rest, yellow.position);
             Assert.Equal(new[] { 1, 8 }, On("Slime"));
             Assert.Equal(new[] { 6 }, On("YellowHair"));
@@ -176,13 +177,15 @@ public class PlayTests
     [Fact]
     public void LastLevelLoadsThePreviousLevel()
     {
-        using (Play play = new Play(3))
+        using (Play play = new Play(4))
         {
+            // From the level being played, not from the saved progress, which stays.
             play.OpenLevel(3);
             play.Run("press Setting", "wait 0.5", "press LastLevel", "wait 5", "press Skip", "wait 6");
             Assert.NotNull(Play.Find("Level2(Clone)"));
             Assert.Null(Play.Find("Level3(Clone)"));
             Assert.Equal("Level2", Play.Find("LevelTitle").GetComponent<Text>().text);
+            Assert.Equal(4, PlayerPrefs.GetInt("CurrentLevel"));
             play.Run("swipe right", "wait 1");
             Assert.Equal(new[] { 2 }, On("Slime"));
         }
@@ -230,7 +233,7 @@ public class PlayTests
                     Assert.Null(Play.Find("Reset"));
                 }
             }
-            Assert.Equal(("33", "23", "13"), (recall, reset, recover));
+            Assert.Equal(("34", "23", "13"), (recall, reset, recover));
         }
     }
 
@@ -302,6 +305,35 @@ public class PlayTests
             play.Run("swipe right", "wait 1", "swipe right", "wait 1");
             Assert.Equal(new[] { 5 }, On("SlimeKnight"));
             Assert.Equal(new[] { 10 }, On("Slime"));
+        }
+    }
+
+    [Fact]
+    public void HopsLandAtShortFramesAndAfterALongOne()
+    {
+        using (Play play = new Play(4))
+        {
+            play.OpenLevel(4);
+            Time.deltaTime = 1f / 300;
+            play.Run("swipe right", "wait 1");
+            Assert.Equal(new[] { 2, 9 }, On("Slime"));
+            Assert.Equal(new[] { 7 }, On("YellowHair"));
+
+            // One long frame just before the hero lands.
+            Time.deltaTime = 1f / 60;
+            Transform hero = Play.Find("Slime").transform;
+            Vector3 target = hero.position + Block.BlockDictionary[1].transform.position - Block.BlockDictionary[2].transform.position;
+            play.Run("swipe left");
+            while (Vector3.Distance(hero.position, target) > 0.15f)
+            {
+                Engine.Frame();
+            }
+            Time.deltaTime = 0.5f;
+            Engine.Frame();
+            Time.deltaTime = 1f / 60;
+            play.Run("wait 1");
+            Assert.Equal(new[] { 1, 8 }, On("Slime"));
+            Assert.Equal(new[] { 6 }, On("YellowHair"));
         }
     }
 

@@ -241,10 +241,10 @@ public class StartTests
             shown += play.Run("tap 0 0");
 
             // Every emote over the slime: the mark rises, the sweat drops, the notes swap.
+            Assert.True(Until(() => Play.Find("ExclamatoryMark(Clone)")?.transform.localPosition.y > 1));
             Assert.True(Until(() => Picture("Music(Clone)") == "Music2"));
             Assert.True(Until(() => Play.Find("Sweat(Clone)") != null));
             Assert.Null(Play.Find("AmazingDialogueBox(Clone)"));
-            Assert.True(Play.Find("ExclamatoryMark(Clone)").transform.localPosition.y > 1);
             Assert.True(Until(() => Play.Find("Sweat(Clone)").transform.localPosition.y < 1));
             // The camera goes to the slime, to block 5, back to the middle.
             Transform camera = Camera.main.transform;
@@ -280,6 +280,8 @@ public class StartTests
             Assert.NotNull(Play.Find("Level9tips(Clone)"));
             Assert.Null(Play.Find("Level1tips(Clone)"));
             Assert.Equal("走错了？按撤回退回一步", Text("Tip"));
+            play.Run("press Tip", "wait 0.5");
+            Assert.Null(Play.Find("Level9tips(Clone)"));
         }
     }
 
@@ -350,7 +352,9 @@ public class StartTests
     {
         using (Play play = new Play(2))
         {
-            play.OpenLevel(1);
+            // The menu's music comes even while the level's music is still fading in.
+            play.OpenLevel(1, false);
+            play.Run("press Skip", "wait 1.25");
             Assert.Equal("Level1", Text("LevelTitle"));
             play.Run("press Setting", "wait 0.5", "press Menu");
             Assert.NotNull(Play.Find("BlackCurtain(Clone)"));

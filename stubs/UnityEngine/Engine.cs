@@ -509,7 +509,8 @@ namespace UnityEngine
         #endregion
 
         #region Host
-        // A press on the active button or toggle of that name, as a finger on the screen would give.
+        // A press on the active button, toggle or pointer-down handler of that name, as a finger on
+        // the screen would give.
         public static bool Press(string name)
         {
             foreach (GameObject g in ActiveObjects().Where(g => g.name == name).ToList())
@@ -522,6 +523,8 @@ namespace UnityEngine
                 }
                 UI.Button button = g.GetComponent<UI.Button>();
                 UI.Toggle toggle = g.GetComponent<UI.Toggle>();
+                // With no button, the press goes to the nearest pointer-down handler above.
+                EventSystems.IPointerDownHandler handler = g.transform.GetComponentInParent<EventSystems.IPointerDownHandler>();
                 if (!blocked && button != null && button.interactable)
                 {
                     button.onClick.Invoke();
@@ -530,6 +533,11 @@ namespace UnityEngine
                 if (!blocked && toggle != null && toggle.interactable)
                 {
                     toggle.isOn = !toggle.isOn;
+                    return true;
+                }
+                if (!blocked && handler != null)
+                {
+                    handler.OnPointerDown(new EventSystems.PointerEventData());
                     return true;
                 }
             }

@@ -158,6 +158,11 @@ namespace UnityEngine
         {
             return Math.Abs(f);
         }
+
+        public static float Max(float a, float b)
+        {
+            return Math.Max(a, b);
+        }
     }
 
     public static class Random

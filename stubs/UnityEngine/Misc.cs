@@ -10,7 +10,8 @@ namespace UnityEngine
 {
     public static class Time
     {
-        public static float deltaTime { get { return 1f / 60; } }
+        // A frame lasts 1/60 s unless a test sets another length.
+        public static float deltaTime { get; set; } = 1f / 60;
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
     }

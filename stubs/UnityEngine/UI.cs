@@ -103,6 +103,11 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
     }
+
+    public interface IPointerDownHandler
+    {
+        void OnPointerDown(PointerEventData eventData);
+    }
 }
 
 namespace UnityEngine.Rendering
