@@ -223,7 +223,8 @@ public class Character : MonoBehaviour
                 }
 
                 // 向量值大于边长值
-                // The far step needs at least one step's length left, so short frames cannot overshoot.
+                // The far step needs at least one step's length left, so short frames cannot
+                // overshoot.
                 if (Vector3.Distance(TargetPosition, transform.position)
                     > Mathf.Max(100 * Time.deltaTime, 1) * moveSpeed)
                 {
