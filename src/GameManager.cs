@@ -42,7 +42,7 @@ public class GameManager : MonoBehaviour
     public event CharacterMoving CharacterMoveOver;
     public event CharacterMoving CharacterMoveOverLate;
 
-    private bool tem;
+    private bool someCharacterWasMoving;
 
     public delegate void SkipDialogue();
     public event SkipDialogue SkipDialogueEvent;
@@ -188,20 +188,20 @@ public class GameManager : MonoBehaviour
         //监听人物是否开始移动和结束移动
         if (gameStat == GameStat.Running)
         {
-            // tem tracks the previous frame's moving state, so start and end events fire once per
-            // move rather than every frame.
-            if (this.SomeCharacterIsMoving() && !this.tem)
+            // someCharacterWasMoving keeps the previous frame's moving state, so start and end
+            // events fire once per move rather than every frame.
+            if (this.SomeCharacterIsMoving() && !this.someCharacterWasMoving)
             {
                 SoundMannager.Instance.PlaySoundAudioByName("跳跃", 0.5f);
                 if (this.CharacterMoveStart != null)
                 {
                     this.CharacterMoveStart();
                 }
-                this.tem = !this.tem;
+                this.someCharacterWasMoving = !this.someCharacterWasMoving;
             }
-            else if (!this.SomeCharacterIsMoving() && this.tem)
+            else if (!this.SomeCharacterIsMoving() && this.someCharacterWasMoving)
             {
-                this.tem = !this.tem;
+                this.someCharacterWasMoving = !this.someCharacterWasMoving;
                 // IsWin sets isWin and shows the win UI as a side effect, so this check must run
                 // only once per finished move.
                 if (!this.IsWin())
@@ -282,10 +282,10 @@ public class GameManager : MonoBehaviour
         }
 
         //加载地图
-        Object level1 = Resources.Load("Levels/Level" + level.ToString());
-        GameObject Level1 = Instantiate(level1) as GameObject;
-        Level1.transform.SetParent(gameZone.transform);
-        Level1.transform.localPosition = Vector3.zero;
+        Object levelPrefab = Resources.Load("Levels/Level" + level.ToString());
+        GameObject levelObject = Instantiate(levelPrefab) as GameObject;
+        levelObject.transform.SetParent(gameZone.transform);
+        levelObject.transform.localPosition = Vector3.zero;
 
         //角色
         this.ResetGame();
@@ -313,10 +313,10 @@ public class GameManager : MonoBehaviour
         }
 
         //加载下一关卡
-        Object level1 = Resources.Load("Levels/Level" + level.ToString());
-        GameObject Level1 = Instantiate(level1) as GameObject;
-        Level1.transform.SetParent(gameZone.transform);
-        Level1.transform.localPosition = Vector3.zero;
+        Object levelPrefab = Resources.Load("Levels/Level" + level.ToString());
+        GameObject levelObject = Instantiate(levelPrefab) as GameObject;
+        levelObject.transform.SetParent(gameZone.transform);
+        levelObject.transform.localPosition = Vector3.zero;
 
         //角色
         this.ResetGame();
@@ -333,16 +333,16 @@ public class GameManager : MonoBehaviour
         {
             // Steps back from the level being played, never below level 1. The level loaded
             // becomes CurrentLevel, and the saved progress, as in NextLevel, is never lowered.
-            int CLdex = this.CurrentLevel;
-            if (CLdex > 1)
+            int currentLevel = this.CurrentLevel;
+            if (currentLevel > 1)
             {
-                this.CurrentLevel = CLdex - 1;
-                StartCoroutine(LoadLevel(CLdex - 1));
+                this.CurrentLevel = currentLevel - 1;
+                StartCoroutine(LoadLevel(currentLevel - 1));
 
                 //保存关卡进度
-                if (PlayerPrefs.GetInt("CurrentLevel") < CLdex - 1)
+                if (PlayerPrefs.GetInt("CurrentLevel") < currentLevel - 1)
                 {
-                    PlayerPrefs.SetInt("CurrentLevel", CLdex - 1);
+                    PlayerPrefs.SetInt("CurrentLevel", currentLevel - 1);
                 }
             }
         }
@@ -358,7 +358,7 @@ public class GameManager : MonoBehaviour
     /// <returns></returns>
     protected bool IsWin()
     {
-        int blocksHaveWatchAd = 0;
+        int stairsWithHero = 0;
         // Counts stairs whose tile holds exactly one character, the hero. A tile shared with
         // anyone else does not count.
         foreach (Stairs s in Stairs.StairList)
@@ -367,13 +367,13 @@ public class GameManager : MonoBehaviour
             {
                 if (s.PlaceOn.ContiansCharacter[0].characterType.Equals(CharacterType.Hero))  //观察角色是否是男主角
                 {
-                    blocksHaveWatchAd++;
+                    stairsWithHero++;
                 }
             }
 
             // Checked inside the loop, so with no stairs the method returns false; with N stairs
             // it passes only when all N qualify.
-            if (blocksHaveWatchAd == Stairs.StairList.Count)   //观察是不是已经有所有的阶梯数的格子都接触了男主角
+            if (stairsWithHero == Stairs.StairList.Count)   //观察是不是已经有所有的阶梯数的格子都接触了男主角
             {
                 this.isWin = true;
                 UIManager.Instance.LevelWin();
@@ -651,9 +651,9 @@ public class GameManager : MonoBehaviour
         DestroyImmediate(GameObject.FindGameObjectWithTag("OnlyLevel"));
 
         //加载简单模式下的本关卡
-        Object level1 = Resources.Load("Levels/EasyLevels/EasyLevel" + this.CurrentLevel);
-        GameObject Level1 = Instantiate(level1, GameObject.FindGameObjectWithTag("TotlaLevel").transform) as GameObject;
-        Level1.transform.localPosition = Vector3.zero;
+        Object easyLevel = Resources.Load("Levels/EasyLevels/EasyLevel" + this.CurrentLevel);
+        GameObject levelObject = Instantiate(easyLevel, GameObject.FindGameObjectWithTag("TotlaLevel").transform) as GameObject;
+        levelObject.transform.localPosition = Vector3.zero;
 
         //Reset回步次数和Mp值，并显示简单模式的Text
         UIManager.Instance.ResetMpAndRecallTimes();
