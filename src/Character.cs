@@ -49,7 +49,7 @@ public class Character : MonoBehaviour
     protected MovemontDirection CurrentDirection;
     
     #region Propties
-    public Block GeNowPosition
+    public Block GetNowPosition
     {
         get { return NowPosition; }
     }
@@ -133,7 +133,7 @@ public class Character : MonoBehaviour
     }
 
     // 动画计算，返回动画的导数
-    protected virtual float DerivativesOfTheCurse(float x, float distance)
+    protected virtual float DerivativesOfTheCurve(float x, float distance)
     {
         // Slope of a*x*(x - distance). It is zero at the middle of the jump and changes sign
         // there, which gives the arc its top.
@@ -215,7 +215,7 @@ public class Character : MonoBehaviour
                 }
 
                 // 导数
-                float derivatives = DerivativesOfTheCurse(x, originDistance);  // 求导
+                float derivatives = DerivativesOfTheCurve(x, originDistance);  // 求导
 
                 // Past the top of the arc, the target block takes over the draw layer.
                 if (derivatives < 0) {

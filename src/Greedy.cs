@@ -272,7 +272,7 @@ public class Greedy : Character
                     // body has already left stop counting as occupied.
                     CharacterLeaveBlocks(direction);
                 }
-                float derivatives = DerivativesOfTheCurse(x, originDistance);
+                float derivatives = DerivativesOfTheCurve(x, originDistance);
                 // A negative slope means the curve is on its way down, so sorting switches to the
                 // target block's layer here.
                 if (derivatives < 0)
@@ -447,7 +447,7 @@ public class Greedy : Character
     /// </summary>
     private bool CheckCharacterPos(Character character,ref MovemontDirection direction)
     {
-        Block pos = character.GeNowPosition;
+        Block pos = character.GetNowPosition;
         if (pos.BlockNum == NowPosition.BlockNum - 1||
             pos.BlockNum == NowPosition.BlockNum - 8)//左边
         {

@@ -136,7 +136,7 @@ public class LuciSlime : Character
                         NowPosition.CharacterLeve(this);
                     }
                 }
-                float derivatives = DerivativesOfTheCurse(x, originDistance);
+                float derivatives = DerivativesOfTheCurve(x, originDistance);
                 if (derivatives < 0)
                 {
                     Next.CharacterSetLayer(this);

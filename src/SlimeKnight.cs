@@ -96,7 +96,7 @@ public class SlimeKnight : Character
                 }
                 // x is the distance covered along the move axis, and the curve slope at x bends
                 // the path into an arc.
-                float derivatives = DerivativesOfTheCurse(x, originDistance);
+                float derivatives = DerivativesOfTheCurve(x, originDistance);
                 // A negative slope means the arc is past its peak, so sorting switches to the
                 // destination block's layer for the descent.
                 if (derivatives < 0)
@@ -248,7 +248,7 @@ public class SlimeKnight : Character
                 {
                     NowPosition.CharacterLeve(this);
                 }
-                float derivatives = DerivativesOfTheCurse(x, originDistance);
+                float derivatives = DerivativesOfTheCurve(x, originDistance);
                 if (derivatives < 0)
                 {
                     Next.CharacterSetLayer(this);

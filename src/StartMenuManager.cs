@@ -86,10 +86,10 @@ public class StartMenuManager : MonoBehaviour
                 // Each touch starts unmarked, so an earlier press on an icon cannot open a level
                 // for a later touch that only ends on one.
                 isTouchOnLevelIcon = false;
-                if (MyTool.RayCaster.CheckKickCollider() != null)
+                if (MyTool.RayCaster.CheckClickCollider() != null)
                 {
                     //点中开始的game兴奋
-                    if (MyTool.RayCaster.CheckKickCollider().gameObject.name == "开始按钮")
+                    if (MyTool.RayCaster.CheckClickCollider().gameObject.name == "开始按钮")
                     {
                         // The start event runs at most once per enable, because the title and the
                         // towers both start one-shot animations from it.
@@ -106,7 +106,7 @@ public class StartMenuManager : MonoBehaviour
                         }
 
                     }//点中关卡图标兴奋
-                    else if (MyTool.RayCaster.CheckKickCollider().gameObject.name == "关卡符号")
+                    else if (MyTool.RayCaster.CheckClickCollider().gameObject.name == "关卡符号")
                     {
                         isTouchOnLevelIcon = true;
                     }
@@ -163,14 +163,14 @@ public class StartMenuManager : MonoBehaviour
                 // dragging from an icon and letting go over empty space does nothing.
                 if (isTouchOnLevelIcon)
                 {
-                    if(MyTool.RayCaster.CheckKickCollider() != null)
+                    if(MyTool.RayCaster.CheckClickCollider() != null)
                     {
-                        if (MyTool.RayCaster.CheckKickCollider().gameObject.name == "关卡符号")
+                        if (MyTool.RayCaster.CheckClickCollider().gameObject.name == "关卡符号")
                         {
 
                             SoundMannager.Instance.PlayComfirmSound();
 
-                            LoadGame(MyTool.RayCaster.CheckKickCollider().GetComponentInParent<LevelIcon>().Level);
+                            LoadGame(MyTool.RayCaster.CheckClickCollider().GetComponentInParent<LevelIcon>().Level);
                         }
                     }
                 }

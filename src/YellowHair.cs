@@ -89,7 +89,7 @@ public class YellowHair : Character
                 }
                 // A negative slope means the descent has begun, so sorting switches to the
                 // destination block's layer.
-                float derivatives = DerivativesOfTheCurse(x, originDistance);
+                float derivatives = DerivativesOfTheCurve(x, originDistance);
                 if (derivatives < 0)
                 {
                     Next.CharacterSetLayer(this);

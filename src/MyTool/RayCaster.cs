@@ -8,7 +8,7 @@ namespace MyTool
         /// <summary>
         /// Returns the transform of the 2D collider under the mouse, or null when there is none.
         /// </summary>
-        public static Transform CheckKickCollider()
+        public static Transform CheckClickCollider()
         {
             RaycastHit2D hit;
             Vector3 MousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
