@@ -31,36 +31,36 @@ public class Action : MonoBehaviour
         // The new action takes the next Order, so Order equals its position in the whole sequence
         // across all four lists.
         ActionNum++;
-        DialogueAction tem = new DialogueAction(ActionNum);
-        DialogueActionList.Add(tem);
-        AddToDic(tem);
+        DialogueAction action = new DialogueAction(ActionNum);
+        DialogueActionList.Add(action);
+        AddToDic(action);
     }
 
     [ContextMenu("AddExpression")]
     public void AddExpression()
     {
         ActionNum++;
-        ExpressionAction tem = new ExpressionAction(ActionNum);
-        ExpressionActionList.Add(tem);
-        AddToDic(tem);
+        ExpressionAction action = new ExpressionAction(ActionNum);
+        ExpressionActionList.Add(action);
+        AddToDic(action);
     }
 
     [ContextMenu("AddCameraMovement")]
     public void AddCameraMovement()
     {
         ActionNum++;
-        CameraMoveAction tem = new CameraMoveAction(ActionNum);
-        CameraMoveActionList.Add(tem);
-        AddToDic(tem);
+        CameraMoveAction action = new CameraMoveAction(ActionNum);
+        CameraMoveActionList.Add(action);
+        AddToDic(action);
     }
 
     [ContextMenu("AddCharacterAction")]
     public void AddCharacterAction()
     {
         ActionNum++;
-        CharacterAction tem = new CharacterAction(ActionNum);
-        CharacterActionList.Add(tem);
-        AddToDic(tem);
+        CharacterAction action = new CharacterAction(ActionNum);
+        CharacterActionList.Add(action);
+        AddToDic(action);
     }
 
     [ContextMenu("RemoveTheLastAction")]
@@ -146,14 +146,14 @@ public class Action : MonoBehaviour
     /// </summary>
     protected Dictionary<int, OneAction> SortDictionary_Asc(Dictionary<int, OneAction> dic)
     {
-        List<KeyValuePair<int, OneAction>> tem = new List<KeyValuePair<int, OneAction>>(dic);
-        tem.Sort(delegate (KeyValuePair<int, OneAction> s1, KeyValuePair<int, OneAction> s2)
+        List<KeyValuePair<int, OneAction>> pairs = new List<KeyValuePair<int, OneAction>>(dic);
+        pairs.Sort(delegate (KeyValuePair<int, OneAction> s1, KeyValuePair<int, OneAction> s2)
         {
             return s1.Key.CompareTo(s2.Key);
         });
-        // The pairs were copied into tem first, so clearing the source here loses nothing.
+        // The pairs were copied first, so clearing the source here loses nothing.
         dic.Clear();
-        foreach (KeyValuePair<int, OneAction> res in tem)
+        foreach (KeyValuePair<int, OneAction> res in pairs)
         {
             dic.Add(res.Key, res.Value);
         }

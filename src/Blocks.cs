@@ -24,8 +24,7 @@ public class Blocks : MonoBehaviour
         foreach (Row item in RowList)
         {
             item.gameObject.SetActive(true);
-            Vector3 tem = new Vector3(0, -50, 0);
-            item.DoMove(Vector3.zero, tem, RowMoveSpeed, false);
+            item.DoMove(Vector3.zero, new Vector3(0, -50, 0), RowMoveSpeed, false);
             yield return new WaitForSeconds(0.1f);
         }
         while (CheckRowMoveStation())
@@ -38,9 +37,8 @@ public class Blocks : MonoBehaviour
     {
         foreach (Row item in RowList)
         {
-            Vector3 tem = new Vector3(0, 50, 0);
             // Leaving rows move three times faster than arriving ones.
-            item.DoMove(tem, Vector3.zero, RowMoveSpeed * 3, true);
+            item.DoMove(new Vector3(0, 50, 0), Vector3.zero, RowMoveSpeed * 3, true);
             yield return new WaitForSeconds(0.1f);
         }
         while (CheckRowMoveStation())

@@ -73,8 +73,7 @@ public class DialogueBox : MonoBehaviour
                 isskip = !isskip;
                 yield break;
             }
-            string tem = content.Substring(i, 1);
-            output.Append(tem);
+            output.Append(content.Substring(i, 1));
             Content.text = output.ToString();
             // Typing sound plays on every second character.
             if (i % 2 == 0)

@@ -59,7 +59,7 @@ public class DialogueManager : MonoBehaviour
     /// </summary>
     protected IEnumerator ShowCharacterPortrait(string CharacterName, string portraitName)
     {
-        CharacterPortrait tem = null;
+        CharacterPortrait portrait = null;
         if (currentDialoguBox != null)
         {
             Destroy(currentDialoguBox.gameObject);
@@ -68,12 +68,12 @@ public class DialogueManager : MonoBehaviour
         {
             if (item.PortraitName.Equals(CharacterName))
             {
-                tem = item;
+                portrait = item;
             }
         }
-        if (tem != null)
+        if (portrait != null)
         {
-            CharacterPortrait cp = Instantiate(tem, DialoguePanel.transform);
+            CharacterPortrait cp = Instantiate(portrait, DialoguePanel.transform);
             currentSpeakCharacter = cp;
             currentSpeakCharacter.SetCharacterPortait(portraitName);
             RectTransform cprt = cp.GetComponent<RectTransform>();
@@ -137,14 +137,14 @@ public class DialogueManager : MonoBehaviour
         }
         // A speaker already on screen keeps its portrait object but may change expression.
         currentSpeakCharacter.SetCharacterPortait(portraitName);
-        GameObject tem = null;
+        GameObject box = null;
         if (currentDialoguBox != null)
         {
             Destroy(currentDialoguBox.gameObject);
         }
         if (isAmazingDialogue)
         {
-            tem = Instantiate(AmazingDialogueBox, DialoguePanel.transform);
+            box = Instantiate(AmazingDialogueBox, DialoguePanel.transform);
         }
         else
         {
@@ -161,15 +161,15 @@ public class DialogueManager : MonoBehaviour
             if (X <= 0)
             {
 
-                tem = Instantiate(NomalDialogueBox, DialoguePanel.transform);
+                box = Instantiate(NomalDialogueBox, DialoguePanel.transform);
             }
             else
             {
-                tem = Instantiate(NomalDialogueBoxRight, DialoguePanel.transform);
+                box = Instantiate(NomalDialogueBoxRight, DialoguePanel.transform);
             }
         }
-        currentDialoguBox = tem.GetComponent<DialogueBox>();
-        tem.transform.localScale = Vector3.one * 0.5f;
+        currentDialoguBox = box.GetComponent<DialogueBox>();
+        box.transform.localScale = Vector3.one * 0.5f;
         currentDialoguBox.SetDialogueBox(SpeakCharacterName);
         Vector3 ChangeScaleVector;
         if (!isAmazingDialogue)
@@ -190,10 +190,10 @@ public class DialogueManager : MonoBehaviour
         float time = 0;
         while (limetTime > MinTimeDelta)
         {
-            tem.transform.localScale += ChangeScaleVector;
+            box.transform.localScale += ChangeScaleVector;
             if (isBigger)
             {
-                if (tem.transform.localScale.x > 1)
+                if (box.transform.localScale.x > 1)
                 {
                     time += Time.deltaTime;
                     if (!IsBeggenSmall)
@@ -212,7 +212,7 @@ public class DialogueManager : MonoBehaviour
             }
             if (!isBigger)
             {
-                if (tem.transform.localScale.x < 1)
+                if (box.transform.localScale.x < 1)
                 {
                     time += Time.deltaTime;
                     if (time > limetTime)
@@ -227,7 +227,7 @@ public class DialogueManager : MonoBehaviour
             yield return null;
         }
         // Clears the leftover overshoot so the box settles at exactly full size.
-        tem.transform.localScale = Vector3.one;
+        box.transform.localScale = Vector3.one;
         // A skip during the bounce drops the text entirely for this line.
         if (isskip)
         {

@@ -54,24 +54,24 @@ public class ExpressionAndAction : MonoBehaviour
     public IEnumerator ShowExpression(ExpressionType name, Transform character)
     {
         // If several list entries share the name, each is instantiated and only the last is
-        // animated; the rest stay on the character. If none match, tem stays null and the next
-        // line throws.
-        Expression tem = null;
+        // animated; the rest stay on the character. If none match, expression stays null and the
+        // next line throws.
+        Expression expression = null;
         foreach (var t in this.ExpressionList)
         {
             if (t.expressionName.Equals(name))
             {
-                tem = Instantiate(t,character);
-                tem.transform.localPosition = tem.OriginLocalPos;
+                expression = Instantiate(t,character);
+                expression.transform.localPosition = expression.OriginLocalPos;
             }
         }
 
         // Starts fully transparent so each case can fade in from alpha 0.
-        Color color = tem.GetComponent<SpriteRenderer>().color;
+        Color color = expression.GetComponent<SpriteRenderer>().color;
         color.a = 0;
-        tem.GetComponent<SpriteRenderer>().color = color;
+        expression.GetComponent<SpriteRenderer>().color = color;
 
-        switch (tem.expressionName)
+        switch (expression.expressionName)
         {
             case ExpressionType.FlashLight: //灯泡只需要出现和淡出即可
                 // Fade-in at 10 per second takes about 0.1 s; fade-out at 5 per second takes about
@@ -79,7 +79,7 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a < 1)
                 {
                     color.a += Time.deltaTime * 10;
-                    tem.GetComponent<SpriteRenderer>().color = color;
+                    expression.GetComponent<SpriteRenderer>().color = color;
                     yield return null;
                 }
 
@@ -91,7 +91,7 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a > 0)
                 {
                     color.a -= Time.deltaTime * 5;
-                    tem.GetComponent<SpriteRenderer>().color = color;
+                    expression.GetComponent<SpriteRenderer>().color = color;
                     yield return null;
                 }
                 break;
@@ -101,7 +101,7 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a < 1)
                 {
                     color.a += Time.deltaTime * 5;
-                    tem.GetComponent<SpriteRenderer>().color = color;
+                    expression.GetComponent<SpriteRenderer>().color = color;
                     yield return null;
                 }
                 yield return new WaitForSeconds(0.1f);
@@ -109,7 +109,7 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a > 0)
                 {
                     color.a -= Time.deltaTime * 1.5f;
-                    tem.GetComponent<SpriteRenderer>().color = color;
+                    expression.GetComponent<SpriteRenderer>().color = color;
                     yield return null;
                 }
                 break;
@@ -118,7 +118,7 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a < 1)
                 {
                     color.a += Time.deltaTime * 5;
-                    tem.GetComponent<SpriteRenderer>().color = color;
+                    expression.GetComponent<SpriteRenderer>().color = color;
                     yield return null;
                 }
                 // Three 0.3 s steps (0.3, 0.6, 0.9) give three sprite swaps over about 0.9 s.
@@ -126,14 +126,14 @@ public class ExpressionAndAction : MonoBehaviour
                 while (time < 0.9f)
                 {
                     time = time + 0.3f;
-                    tem.Music();
+                    expression.Music();
                     yield return new WaitForSeconds(0.3f);
                 }
 
                 while (color.a > 0)
                 {
                     color.a -= Time.deltaTime * 1.5f;
-                    tem.GetComponent<SpriteRenderer>().color = color;
+                    expression.GetComponent<SpriteRenderer>().color = color;
                     yield return null;
                 }
                 break;
@@ -143,7 +143,7 @@ public class ExpressionAndAction : MonoBehaviour
                 // versus 0.5).
                 Vector3 direction = ExpressionDirection;
 
-                if (tem.expressionName.Equals(ExpressionType.Sweat))
+                if (expression.expressionName.Equals(ExpressionType.Sweat))
                 {
                     direction = -direction;
                 }
@@ -151,14 +151,14 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a < 1)
                 {
                     color.a += Time.deltaTime * 10;
-                    tem.GetComponent<SpriteRenderer>().color = color;
-                    tem.transform.localPosition += direction.normalized * ExpressionSpeed * Time.deltaTime * 5;
+                    expression.GetComponent<SpriteRenderer>().color = color;
+                    expression.transform.localPosition += direction.normalized * ExpressionSpeed * Time.deltaTime * 5;
 
                     yield return null;
                 }
 
 				//高聚焦提示音效一般指：尴尬时的汗滴（Sweat）和惊呆时的感叹号（ExclamationMark）
-				if (tem.expressionName.Equals(ExpressionType.Sweat))
+				if (expression.expressionName.Equals(ExpressionType.Sweat))
 				{
 					SoundMannager.Instance.PlaySoundAudioByName("汗滴");
 				}
@@ -174,14 +174,14 @@ public class ExpressionAndAction : MonoBehaviour
                 while (color.a > 0)
                 {
                     color.a -= Time.deltaTime * 1.5f;
-                    tem.GetComponent<SpriteRenderer>().color = color;
-                    tem.transform.localPosition += direction.normalized * ExpressionSpeed * Time.deltaTime * 0.5f;
+                    expression.GetComponent<SpriteRenderer>().color = color;
+                    expression.transform.localPosition += direction.normalized * ExpressionSpeed * Time.deltaTime * 0.5f;
                     yield return null;
                 }
                 break;
         }
         // Each call makes its own instance, so it goes once it has faded out.
-        Destroy(tem.gameObject);
+        Destroy(expression.gameObject);
     }
 
     /// <summary>

@@ -32,12 +32,7 @@ public class LevelIcon : MonoBehaviour
     /// </summary>
     public static void MatchLevelIcon(LevelIcon Current, LevelIcon New)
     {
-        Vector3 to = New.TailPos.transform.position;
-        Vector3 tp = Current.HeadPos.transform.position;
-
-        Vector3 t = to - tp;
-
-        New.transform.position -= t;
+        New.transform.position -= New.TailPos.transform.position - Current.HeadPos.transform.position;
     }
 
     private void Awake() {

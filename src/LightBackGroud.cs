@@ -10,28 +10,28 @@ public class LightBackGroud : MonoBehaviour {
 
     public void SetZero()
     {
-        Color tem = GetComponent<Image>().color;
-        tem.a = 0;
-        GetComponent<Image>().color = tem;
+        Color color = GetComponent<Image>().color;
+        color.a = 0;
+        GetComponent<Image>().color = color;
     }
     public IEnumerator Show()
     {
-        Color tem = GetComponent<Image>().color;
-        while(tem.a < 1)
+        Color color = GetComponent<Image>().color;
+        while(color.a < 1)
         {
-            tem.a += Time.deltaTime;
-            GetComponent<Image>().color = tem;
+            color.a += Time.deltaTime;
+            GetComponent<Image>().color = color;
             yield return null;
         }
     }
 
     public IEnumerator Close()
     {
-        Color tem = GetComponent<Image>().color;
-        while (tem.a > 0)
+        Color color = GetComponent<Image>().color;
+        while (color.a > 0)
         {
-            tem.a -= Time.deltaTime;
-            GetComponent<Image>().color = tem;
+            color.a -= Time.deltaTime;
+            GetComponent<Image>().color = color;
             yield return null;
         }
     }

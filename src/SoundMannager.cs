@@ -160,8 +160,7 @@ public class SoundMannager : MonoBehaviour
     {
         // Every AudioSource in the scene, including the music source, takes the effect mute first;
         // the music mute then overrides the music source.
-        AudioSource[] a = FindObjectsOfType<AudioSource>();
-        foreach(AudioSource item in a)
+        foreach(AudioSource item in FindObjectsOfType<AudioSource>())
         {
             item.mute = (GameInfo.effect_sound_mute);
         }

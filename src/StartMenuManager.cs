@@ -134,9 +134,7 @@ public class StartMenuManager : MonoBehaviour
                         // change since the last frame.
                         BasMousePos = tempNewMousePos;
 
-                        var v = new Vector3(0, MoveVector.y, 0);
-
-                        tower.transform.position += v;
+                        tower.transform.position += new Vector3(0, MoveVector.y, 0);
                     }
                     else
                     {
@@ -149,9 +147,7 @@ public class StartMenuManager : MonoBehaviour
 
                         // Past the limit the drag is damped by the time spent there; for example
                         // after 0.05 s the divisor is 51, so the tower barely moves.
-                        var v = new Vector3(0, (MoveVector.y / (1 + t * 1000)), 0);
-
-                        tower.transform.position += v;
+                        tower.transform.position += new Vector3(0, (MoveVector.y / (1 + t * 1000)), 0);
                     }
 
                 }
@@ -307,8 +303,7 @@ public class StartMenuManager : MonoBehaviour
 
     void SetLevelIconCol()
     {
-        var l = LevelIcon.LevelIconList;
-        foreach (var i in l)
+        foreach (var i in LevelIcon.LevelIconList)
         {
             i.SetColActive(true);
         }

@@ -31,9 +31,9 @@ public class TitleAndButton : MonoBehaviour
 
         foreach (var i in SpriteRenderers)
         {
-            Color TemColor = i.color;
-            TemColor.a = 0;
-            i.color = TemColor;
+            Color color = i.color;
+            color.a = 0;
+            i.color = color;
         }
     }
 
@@ -63,11 +63,11 @@ public class TitleAndButton : MonoBehaviour
         transform.position = Vector3.MoveTowards(transform.position, OriginPos, 0.05f);
         foreach (var i in SpriteRenderers)
         {
-            Color TemColor = i.color;
-            if (TemColor.a < 1)
+            Color color = i.color;
+            if (color.a < 1)
             {
-                TemColor.a += Time.deltaTime;
-                i.color = TemColor;
+                color.a += Time.deltaTime;
+                i.color = color;
             }
         }
     }
@@ -88,11 +88,11 @@ public class TitleAndButton : MonoBehaviour
             Title.transform.position += Vector3.up * Time.deltaTime * 20;
             foreach (var i in SpriteRenderers)
             {
-                Color TemColor = i.color;
-                if (TemColor.a > 0)
+                Color color = i.color;
+                if (color.a > 0)
                 {
-                    TemColor.a -= Time.deltaTime;
-                    i.color = TemColor;
+                    color.a -= Time.deltaTime;
+                    i.color = color;
                 }
             }
             Button.transform.localScale -= Time.deltaTime * Vector3.one;

@@ -144,7 +144,7 @@ public class Towers : MonoBehaviour
 
         // The ground is placed on the last segment, which becomes the base the level icons are
         // shown on.
-        GameObject go = Instantiate(Ground, towerQue.Tail.transform);
+        Instantiate(Ground, towerQue.Tail.transform);
 
         //关卡图标
 

@@ -86,10 +86,10 @@ public class UIManager : MonoBehaviour
             StartCoroutine(HintButton.GetComponent<UIAnimation>().FadeOut(1f));
         }
         // Tip objects are found by the LevelTips tag, and one is destroyed per call.
-        var temTips = GameObject.FindGameObjectWithTag("LevelTips");
-        if (temTips != null)
+        var tips = GameObject.FindGameObjectWithTag("LevelTips");
+        if (tips != null)
         {
-            Destroy(temTips);
+            Destroy(tips);
         }
 
         if (EasyModeText.activeSelf)
@@ -285,12 +285,12 @@ public class UIManager : MonoBehaviour
         // The tip prefabs are instantiated only for levels 1 and 9, as children of Canvas.
         if (GameManager.Instance.CurrentLevel==1)
         {
-           var tem = Instantiate(Level1tips, Canvas.transform);
+           Instantiate(Level1tips, Canvas.transform);
         }
 
         if (GameManager.Instance.CurrentLevel==9)
         {
-            var tem = Instantiate(Level9tips, Canvas.transform);
+            Instantiate(Level9tips, Canvas.transform);
         }
     }
 
@@ -364,10 +364,10 @@ public class UIManager : MonoBehaviour
     {
         // A RecallTimes object may not exist in the scene, so its reset is skipped when none is
         // found.
-        var tem = FindObjectOfType<RecallTimes>();
-        if (tem!=null)
+        var recallTimes = FindObjectOfType<RecallTimes>();
+        if (recallTimes!=null)
         {
-            tem.OnLoadLevel();
+            recallTimes.OnLoadLevel();
         }
         mpbar.RecoverMp();
     }

@@ -49,9 +49,9 @@ public class WinUI : MonoBehaviour
         }
        // Starts the next-level button fully transparent so the fade in DoShowWinUI begins from
        // zero.
-       Color tem = NextLevel.GetComponent<Image>().color;
-       tem.a = 0;
-       NextLevel.GetComponent<Image>().color = tem;
+       Color color = NextLevel.GetComponent<Image>().color;
+       color.a = 0;
+       NextLevel.GetComponent<Image>().color = color;
        StartCoroutine(DoShowWinUI());
     }
 
@@ -64,7 +64,7 @@ public class WinUI : MonoBehaviour
        StartCoroutine(lbg.Show());
        // Only the light animation is awaited; the logo and background run alongside it.
        yield return StartCoroutine(rl.Show());
-       Color tem = NextLevel.GetComponent<Image>().color;
+       Color color = NextLevel.GetComponent<Image>().color;
        NextLevel.interactable = false;
        yield return new WaitForSeconds(0.3f);
        if (GameManager.Instance.CurrentLevel == GameManager.Instance.TotalLevel)
@@ -75,10 +75,10 @@ public class WinUI : MonoBehaviour
        {
            // Alpha rises by deltaTime each frame, so it takes about one second from 0 to 1. The
            // button stays non-interactable until the fade ends.
-           while (tem.a < 1.0f)
+           while (color.a < 1.0f)
            {
-             tem.a += Time.deltaTime;
-             NextLevel.GetComponent<Image>().color = tem;
+             color.a += Time.deltaTime;
+             NextLevel.GetComponent<Image>().color = color;
              yield return null;   
            }
            NextLevel.interactable = true;
@@ -102,14 +102,14 @@ public class WinUI : MonoBehaviour
         }
         else
         {
-        var tem = NextLevel.GetComponent<Image>().color;
+        var color = NextLevel.GetComponent<Image>().color;
         NextLevel.interactable = false;
         // From alpha 1 this takes about one second; the panel is deactivated only after it
         // finishes.
-        while (tem.a > 0.0f)
+        while (color.a > 0.0f)
         {
-            tem.a -= Time.deltaTime;
-            NextLevel.GetComponent<Image>().color = tem;
+            color.a -= Time.deltaTime;
+            NextLevel.GetComponent<Image>().color = color;
             yield return null;   
         }
         }
