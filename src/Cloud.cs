@@ -65,14 +65,14 @@ public class Cloud : MonoBehaviour
     private void CloudMove()
     {
         transform.position += MoveVector.normalized * MoveSpeed * Time.deltaTime;
-        float time = 10;
+        float TimeOut = 10;
         // Rerolls the direction until it points back toward the origin; the 10-unit budget drops
         // by deltaTime per try to bound the loop.
         while (Vector3.Distance(transform.position, OriginPos) > MaxDistance && DistanceIsGrowing())
         {
             ChangePeriodAndVector();
-            time -= Time.deltaTime;
-            if (time < 0)
+            TimeOut -= Time.deltaTime;
+            if (TimeOut < 0)
             {
                 break;
             }

@@ -64,13 +64,13 @@ public class StartMenuManager : MonoBehaviour
         // Records where the first icon sits at rest, so the drag limit can later test whether the
         // column has been pulled below it.
         startIconOriginPos = LevelStartPos.transform.position;
-        t = 0;
+        beyondLimitTime = 0;
         isTouchOnLevelIcon = false;
         // Re-enabling the menu allows the start button to fire its event once more.
         OnlyClickOnce = true;
     }
 
-    private float t;
+    private float beyondLimitTime;
 
     private bool OnlyClickOnce;
 
@@ -143,11 +143,11 @@ public class StartMenuManager : MonoBehaviour
 
                         BasMousePos = tempNewMousePos;
 
-                        t += Time.deltaTime;
+                        beyondLimitTime += Time.deltaTime;
 
                         // Past the limit the drag is damped by the time spent there; for example
                         // after 0.05 s the divisor is 51, so the tower barely moves.
-                        tower.transform.position += new Vector3(0, (MoveVector.y / (1 + t * 1000)), 0);
+                        tower.transform.position += new Vector3(0, (MoveVector.y / (1 + beyondLimitTime * 1000)), 0);
                     }
 
                 }
@@ -183,7 +183,7 @@ public class StartMenuManager : MonoBehaviour
             else
             {
                 // The damping starts again only once the tower is back within its ends.
-                t = 0;
+                beyondLimitTime = 0;
                 isBeyondLimit = false;
             }
             //移回触底
