@@ -75,14 +75,10 @@ public class Greedy : Character
     /// </summary>
     private void RejestAllBlocks()
     {
-        Block b = Block.BlockDictionary[LeftDownPos];
-        b.CharacterRejest(this);
-        Block t = Block.BlockDictionary[LeftUpPos];
-        t.CharacterRejest(this);
-        Block x = Block.BlockDictionary[RightUpPos];
-        x.CharacterRejest(this);
-        Block y = Block.BlockDictionary[RightDownPos];
-        y.CharacterRejest(this);
+        Block.BlockDictionary[LeftDownPos].CharacterRejest(this);
+        Block.BlockDictionary[LeftUpPos].CharacterRejest(this);
+        Block.BlockDictionary[RightUpPos].CharacterRejest(this);
+        Block.BlockDictionary[RightDownPos].CharacterRejest(this);
 
         SetPos();
     }
@@ -200,28 +196,20 @@ public class Greedy : Character
         switch (direction)
         {
             case MovemontDirection.MoveDown:
-                Block lt = Block.BlockDictionary[LeftUpPos];
-                lt.CharacterLeve(this);
-                Block rt = Block.BlockDictionary[RightUpPos];
-                rt.CharacterLeve(this);
+                Block.BlockDictionary[LeftUpPos].CharacterLeve(this);
+                Block.BlockDictionary[RightUpPos].CharacterLeve(this);
                 break;
             case MovemontDirection.MoveUp:
-                Block lb = Block.BlockDictionary[LeftDownPos];
-                lb.CharacterLeve(this);
-                Block rb = Block.BlockDictionary[RightDownPos];
-                rb.CharacterLeve(this);
+                Block.BlockDictionary[LeftDownPos].CharacterLeve(this);
+                Block.BlockDictionary[RightDownPos].CharacterLeve(this);
                 break;
             case MovemontDirection.ToLeft:
-                Block rt1 = Block.BlockDictionary[RightUpPos];
-                rt1.CharacterLeve(this);
-                Block rb1 = Block.BlockDictionary[RightDownPos];
-                rb1.CharacterLeve(this);
+                Block.BlockDictionary[RightUpPos].CharacterLeve(this);
+                Block.BlockDictionary[RightDownPos].CharacterLeve(this);
                 break;
             case MovemontDirection.ToRight:
-                Block lb1 = Block.BlockDictionary[LeftDownPos];
-                lb1.CharacterLeve(this);
-                Block lu1 = Block.BlockDictionary[LeftUpPos];
-                lu1.CharacterLeve(this);
+                Block.BlockDictionary[LeftDownPos].CharacterLeve(this);
+                Block.BlockDictionary[LeftUpPos].CharacterLeve(this);
                 break;
         }
     }
@@ -495,26 +483,26 @@ public class Greedy : Character
             CD = recorder.CD;
             UpdateCDText();
             //包含判断方向
-            MovemontDirection direction1 = MovemontDirection.MoveDown;
+            MovemontDirection direction = MovemontDirection.MoveDown;
             int nowPos = NowPosition.BlockNum;
             int originPos = recorder.BlockNum;
             if (nowPos - 1 == originPos)
             {
-                direction1 = MovemontDirection.ToLeft;
+                direction = MovemontDirection.ToLeft;
             }
             else if (nowPos + 7 == originPos)
             {
-                direction1 = MovemontDirection.MoveDown;
+                direction = MovemontDirection.MoveDown;
             }
             else if (nowPos - 7 == originPos)
             {
-                direction1 = MovemontDirection.MoveUp;
+                direction = MovemontDirection.MoveUp;
             }
             else if (nowPos + 1 == originPos)
             {
-                direction1 = MovemontDirection.ToRight;
+                direction = MovemontDirection.ToRight;
             }
-            CharacterLeaveBlocks(direction1);
+            CharacterLeaveBlocks(direction);
 
             NowPosition = Block.BlockDictionary[recorder.BlockNum];
             CaculatePosNum();

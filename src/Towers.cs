@@ -103,10 +103,10 @@ public class Towers : MonoBehaviour
 
     public void OnStartButtonClick()
     {
-        StartCoroutine(ChangeScale());
+        StartCoroutine(SpeedUpAndStop());
     }
     //作动画！
-    IEnumerator ChangeScale()
+    IEnumerator SpeedUpAndStop()
     {
         float t = 0;
         // Setting the timer to 100 holds off the idle recycle for the rest of the animation.
