@@ -36,8 +36,8 @@ public class MpBar : MonoBehaviour {
         // Every level starts with 35 mp.
         MaxMp = 35;
         CurrentMp = MaxMp;
-        GameManager.Instance.CharacterMoveOverLate += new GameManager.CharacterMoving(MpChange);
-        GameManager.Instance.OnStepRecallEvent += new GameManager.OnStepRecall(Recall);
+        GameManager.Instance.CharacterMoveOverLate += MpChange;
+        GameManager.Instance.OnStepRecallEvent += Recall;
     }
 
     void GetWidth()

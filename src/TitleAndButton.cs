@@ -39,7 +39,7 @@ public class TitleAndButton : MonoBehaviour
 
     private void Start()
     {
-        StartMenuManager.Instance.StartButtonClickEvent += new StartMenuManager.StartButtonIsClicked(OnStartButtonClick);
+        StartMenuManager.Instance.StartButtonClickEvent += OnStartButtonClick;
     }
 
     private void Update()

@@ -80,7 +80,7 @@ public class Towers : MonoBehaviour
 
     private void Start()
     {
-        StartMenuManager.Instance.StartButtonClickEvent += new StartMenuManager.StartButtonIsClicked(OnStartButtonClick);
+        StartMenuManager.Instance.StartButtonClickEvent += OnStartButtonClick;
     }
 
     void Update()

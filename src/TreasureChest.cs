@@ -25,7 +25,7 @@ public class TreasureChest : MonoBehaviour
         transform.localPosition = LocalPositionWhileClosed;         
         GetComponent<SpriteRenderer>().sprite = CloseImage;
         FatherBlock = GetComponentInParent<Block>();
-        GameManager.Instance.CharacterMoveOver += new GameManager.CharacterMoving(CheckChestStat);
+        GameManager.Instance.CharacterMoveOver += CheckChestStat;
     }
 
     /// <summary>
@@ -50,8 +50,6 @@ public class TreasureChest : MonoBehaviour
 
     private void OnDisable()
     {
-        // Unsubscribing with a new delegate works because delegates with the same target and
-        // method are equal.
-        GameManager.Instance.CharacterMoveOver -= new GameManager.CharacterMoving(CheckChestStat);
+        GameManager.Instance.CharacterMoveOver -= CheckChestStat;
     }
 }
