@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// No caller here; the method is private and parameterless, which fits being fired by an animation
-/// event to remove the curtain once it has played.
+/// Removes the curtain once it has played: an animation event calls DestroyItself when the clip
+/// ends.
 /// </summary>
 public class BlackCurtainAni : MonoBehaviour
 {

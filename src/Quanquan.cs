@@ -9,7 +9,7 @@ public class Quanquan : MonoBehaviour
     }
 
     /// <summary>
-    /// Not referenced here; its name fits an animation event.
+    /// Called by an animation event when the clip ends.
     /// </summary>
     void DestroyItself()
     {

@@ -3,7 +3,7 @@ using UnityEngine;
 public class RemainText : MonoBehaviour
 {   
     /// <summary>
-    /// Not referenced here; its name fits an animation event.
+    /// Called by an animation event when the clip ends.
     /// </summary>
     void DestroyItself()
     {
