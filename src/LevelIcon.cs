@@ -119,8 +119,8 @@ public class LevelIcon : MonoBehaviour
 
     }
 
-    public void SetColActive(bool trueOrfalse) {
-        col.enabled = trueOrfalse;
+    public void SetColActive(bool isActive) {
+        col.enabled = isActive;
     }
 
     private void OnDisable() {
